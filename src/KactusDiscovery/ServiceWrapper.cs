@@ -1,0 +1,13 @@
+using System.ServiceModel;
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            this.Channel = factory.CreateChannel();
+        }
+        public T Channel { get; private set; }
+    }
+}
