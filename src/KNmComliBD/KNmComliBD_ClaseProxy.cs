@@ -42,15 +42,10 @@ namespace KNmComliBD
                 }
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex2)
             {
                 this.InicializaServer();
-                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null)
-                {
-                    result = DBNull.Value;
-                }
-                return result;
+                throw new COMException(ex2.GetType().FullName + this.Message);
             }
             catch (Exception ex)
             {
@@ -450,14 +445,10 @@ namespace KNmComliBD
                 pDataOUT = array2;
                 return result2;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex3)
             {
                 this.InicializaServer();
-                object[] pDataIN4 = (object[])pDataIN;
-                object[] array3;
-                int result3 = this.com.EjecutarSQL(pDataIN4, out array3, out pStError);
-                pDataOUT = array3;
-                return result3;
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
             }
             catch (Exception ex2)
             {

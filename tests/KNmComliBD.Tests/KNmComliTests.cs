@@ -162,28 +162,28 @@ namespace KNmComliBD.Tests
         public void InicializaServer_RecuperaLaSesionTrasReiniciarElServidor()
         {
             this.ReiniciarServidor();
-            object datos;
-            string error;
-            Assert.Equal(0, this.comli.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
-            Assert.Equal("ana", this.EstadoSesion()[0]);
-        }
-        [Fact]
-        public void InicializaServer_ReintentaCadaLlamadaYRechazaUnNuevoIngresoFallido()
-        {
-            this.ReiniciarServidor();
-            object dueno = null;
-            int errores;
-            Assert.Equal(DBNull.Value, this.comli.AS_ApplyUpdates("Clientes", new byte[] { 7 }, 0, out errores, ref dueno));
-            this.ReiniciarServidor();
             object parametros = "1";
+            object dueno = null;
             int registros;
             this.comli.AS_GetRecords("Clientes", -1, out registros, 0, "sel", ref parametros, ref dueno);
             Assert.Equal("sel(1)", dueno);
             Assert.Equal("ana", this.EstadoSesion()[0]);
-            Assert.Equal(1, this.Conectar(""));
+        }
+        [Fact]
+        public void InicializaServer_NoReenviaCambiosNiSQLYRechazaUnNuevoIngresoFallido()
+        {
+            this.ReiniciarServidor();
+            object dueno = null;
+            int errores;
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => this.comli.AS_ApplyUpdates("Clientes", new byte[] { 7 }, 0, out errores, ref dueno)).Message);
+            Assert.Equal("", this.comli.AS_GetProviderNames());
             this.ReiniciarServidor();
             object datos;
             string error;
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => this.comli.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error)).Message);
+            Assert.Equal("ana", this.EstadoSesion()[0]);
+            Assert.Equal(1, this.Conectar(""));
+            this.ReiniciarServidor();
             COMException ex = Assert.Throws<COMException>(() => this.comli.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             Assert.Equal("Usuario vacío: ingreso rechazado", ex.Message);
         }
