@@ -15,8 +15,8 @@ namespace KNmComliBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             try
@@ -457,17 +457,17 @@ namespace KNmComliBD
         }
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_servidor, this.g_servicio);
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
                 throw new COMException(this.g_Txterror);
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            ServiceWrapper<IKNmComliWCF> serviceWrapper = new ServiceWrapper<IKNmComliWCF>(valueA, valueB);
+            this.g_servidor = servidor;
+            this.g_servicio = servicio;
+            ServiceWrapper<IKNmComliWCF> serviceWrapper = new ServiceWrapper<IKNmComliWCF>(servidor, servicio);
             this.com = serviceWrapper.Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -495,7 +495,7 @@ namespace KNmComliBD
     [Guid("2BB2F3FF-81AC-466E-8A0D-A2D68C426631")]
     public interface IKNmComli
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -15,10 +15,10 @@ namespace KNmComliWCF
         private string empresa;
         private List<string> salidas = new List<string>();
         private Dictionary<string, object> paquetes = new Dictionary<string, object>();
-        public static ServiceHost CrearHost(string hostPuerto, string servicio)
+        public static ServiceHost CrearHost(string servidor, string servicio)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKNmComli));
-            host.AddServiceEndpoint(typeof(IKNmComliWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + hostPuerto + "/" + servicio);
+            host.AddServiceEndpoint(typeof(IKNmComliWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + servidor + "/" + servicio);
             host.Open();
             return host;
         }

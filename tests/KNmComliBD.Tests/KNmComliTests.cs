@@ -42,7 +42,7 @@ namespace KNmComliBD.Tests
             return (object[])datos;
         }
         [Fact]
-        public void Set_Appserver_ConectaAlServicioDeValueAYValueB()
+        public void Set_Appserver_ConectaAlServicioDelServidor()
         {
             ServiceHost otro = ServidorKNmComli.CrearHost("localhost:18599", "OtroServicio");
             using (KNmComli cliente = new KNmComli())
