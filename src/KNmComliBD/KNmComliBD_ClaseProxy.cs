@@ -63,7 +63,7 @@ namespace KNmComliBD
                 Params = "";
             }
             object[] pParams;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 pParams = (object[])Params;
             }
@@ -85,16 +85,16 @@ namespace KNmComliBD
             catch (System.ServiceModel.CommunicationException)
             {
                 this.InicializaServer();
-                object result2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pParams, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pParams, ref OwnerData);
                 Params = "";
-                return result2;
+                return result;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object result3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pParams, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pParams, ref OwnerData);
                 Params = "";
-                return result3;
+                return result;
             }
             catch (Exception ex)
             {
@@ -237,9 +237,8 @@ namespace KNmComliBD
             try
             {
                 this.g_data_in = p_data_in;
-                object[] pData_IN = (object[])p_data_in;
                 object[] array;
-                int result = this.com.ProgramLogin(pData_IN, out array, out p_txtError);
+                int result = this.com.ProgramLogin((object[])p_data_in, out array, out p_txtError);
                 p_data_out = array;
                 return result;
             }
@@ -351,9 +350,8 @@ namespace KNmComliBD
         {
             try
             {
-                object[] pArrPrograma2 = (object[])pArrPrograma;
                 object[] array;
-                this.com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out array);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out array);
                 pDataOUT = array;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -377,9 +375,7 @@ namespace KNmComliBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                int result = this.com.GenerarRMT(pDataIN2);
-                return result;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -402,8 +398,7 @@ namespace KNmComliBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                this.com.AsignaEmpresa(pDataIN2);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -426,9 +421,8 @@ namespace KNmComliBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
                 object[] array;
-                int result = this.com.EjecutarSQL(pDataIN2, out array, out pStError);
+                int result = this.com.EjecutarSQL((object[])pDataIN, out array, out pStError);
                 pDataOUT = array;
                 return result;
             }
@@ -439,11 +433,10 @@ namespace KNmComliBD
             catch (System.ServiceModel.CommunicationException)
             {
                 this.InicializaServer();
-                object[] pDataIN3 = (object[])pDataIN;
-                object[] array2;
-                int result2 = this.com.EjecutarSQL(pDataIN3, out array2, out pStError);
-                pDataOUT = array2;
-                return result2;
+                object[] array;
+                int result = this.com.EjecutarSQL((object[])pDataIN, out array, out pStError);
+                pDataOUT = array;
+                return result;
             }
             catch (TimeoutException ex3)
             {
@@ -467,8 +460,7 @@ namespace KNmComliBD
         {
             this.g_servidor = servidor;
             this.g_servicio = servicio;
-            ServiceWrapper<IKNmComliWCF> serviceWrapper = new ServiceWrapper<IKNmComliWCF>(servidor, servicio);
-            this.com = serviceWrapper.Channel;
+            this.com = new ServiceWrapper<IKNmComliWCF>(servidor, servicio).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
